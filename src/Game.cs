@@ -62,6 +62,8 @@ public class Game : MonoBehaviour {
 			// Slots with no saved date show a row of dashes.
 			saveDates [i].text = PlayerPrefs.GetString ("SavingTime" + i, "--------------");
 		}
+		// Play begins once the slot is loaded; nothing else leaves None.
+		state = GameState.Game;
 	}
 
 	void Update () {

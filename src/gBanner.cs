@@ -10,7 +10,7 @@ public class gBanner : MonoBehaviour {
 
 	public Image uiBannerImg;
 
-	string bannerServerURL = "http://203.0.113.10/banners/";
+	public string bannerServerURL = "http://203.0.113.10/banners/";
 	public  string bannerAppURL = "";
 
 	void Start(){
