@@ -112,7 +112,7 @@ public static class Program
 	/// <summary>The live objects of the scene outside the interface, with their positions.</summary>
 	static void World()
 	{
-		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null && o.GetComponent<Canvas>() == null && o.activeSelf).SelectMany(Tree).ToArray())
+		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null && o.GetComponent<Canvas>() == null && o.activeSelf && o.layer != 5).SelectMany(Tree).ToArray())
 		{
 			if (!go.activeInHierarchy) continue;
 			bool shown = go.GetComponent<Collider>() != null || go.GetComponent<MeshFilter>() != null

@@ -538,8 +538,9 @@ namespace Survival {
         }
 
         public void ShowContainer(Container _container, bool _destroy){
-            // A listener is added each time a container is opened and is never removed, so after
-            // several openings one click runs OnTakeAllInContainer once per opening.
+            // The old listener is cleared first, so one click runs OnTakeAllInContainer once
+            // however many containers were opened.
+            Game.Instance.inventoryUI.containerTakeAllButton.onClick.RemoveAllListeners();
             Game.Instance.inventoryUI.containerTakeAllButton.onClick.AddListener (OnTakeAllInContainer);
             container = _container;
             destroyContainer = _destroy;

@@ -270,9 +270,9 @@ namespace Survival
 								bowArrowModel.transform.parent = null;
 								bowArrowModel = null;
 								UISounds.PlaySound ("attack");
-								// The stack is removed once the count is 2 or less, so a stack of
-								// 3 gives two decrements and is dropped on the next shot.
-								if (arrowsItem.Count > 2) {
+								// The last arrow of the stack is shot too: at count 1 the stack is
+								// removed.
+								if (arrowsItem.Count > 1) {
 										arrowsItem.Count--;
 										Game.Instance.gameUI.attackButtonCountText.text = arrowsItem.Count.ToString ();
 								} else {
@@ -307,7 +307,7 @@ namespace Survival
 								crossbowBoltModel = null;
 								animator.Play ("Attack_Crossbow", 0, 0);
 								UISounds.PlaySound ("attack");
-								if (arrowsItem.Count > 2) {
+								if (arrowsItem.Count > 1) {
 										arrowsItem.Count--;
 										Game.Instance.gameUI.attackButtonCountText.text = arrowsItem.Count.ToString ();
 								} else {

@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Object> destroyQueue = new List<Object>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal static bool building, loadingAsset;
+		internal static bool building;
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static string pendingScene;
 		internal static AsyncOperation pendingAsync;
@@ -248,20 +248,30 @@ namespace UnityEngine
 		{
 			for (Type t = from.GetType(); t != typeof(Object) && t != null; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsNotSerialized) f.SetValue(to, Remap(f.GetValue(from), map));
+					if (!f.IsDefined(typeof(NonSerializedAttribute))) f.SetValue(to, Remap(f.GetValue(from), map));
 		}
 
+		/// <summary>As Unity serializes a copy: objects of the hierarchy point into the copy, arrays,
+		/// lists and the game's own classes (such as a button's click event) are copied.</summary>
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o) return map.TryGetValue(o, out Object n) ? n : o;
-			if (value is Array a && !a.GetType().GetElementType().IsValueType)
+			if (value is Array a)
 			{
 				Array copy = (Array)a.Clone();
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
 				return copy;
 			}
-			if (value is Array values) return values.Clone();
-			return value;
+			if (value is IList list && value.GetType().IsGenericType)
+			{
+				IList copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (object item in list) copy.Add(Remap(item, map));
+				return copy;
+			}
+			if (value == null || value is string || value is Delegate || value.GetType().IsValueType || value.GetType().Namespace?.StartsWith("System") == true) return value;
+			object made = Activator.CreateInstance(value.GetType(), true);
+			CopyFields(value, made, map);
+			return made;
 		}
 	}
 

@@ -48,7 +48,7 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, Engine.loadingAsset) { }
+		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
