@@ -32,7 +32,8 @@ namespace Survival
 			Transform player = PlayerController.Instance.transform;
 			Vector3 forward = player.forward;
 			forward.y = 0;
-			Vector3 position = player.position + forward * distance;
+			// The player stands height above the ground, and the building on it.
+			Vector3 position = player.position + forward * distance - Vector3.up * PlayerController.Instance.fps.height;
 			Quaternion rotation = Quaternion.Euler (0, player.eulerAngles.y, 0);
 			if (preview == null || previewType != buildingType) {
 				Cancel ();

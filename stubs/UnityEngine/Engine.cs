@@ -48,6 +48,7 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.owner.destroyed || c.owner.gameObject.destroyed);
 			destroyQueue.Clear();
 			pendingAsync = null;
+			Input.EndScene();
 			SceneName = name;
 			building = true;
 			try { scenes[name](); }
@@ -192,7 +193,6 @@ namespace UnityEngine
 			objects.RemoveAll(o => o.destroyed);
 
 			Time.time += dt;
-			Input.EndFrame();
 
 			if (pendingScene != null)
 			{

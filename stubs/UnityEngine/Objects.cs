@@ -137,7 +137,8 @@ namespace UnityEngine
 		internal bool Step()
 		{
 			if (waitingOn is AsyncOperation op && !op.isDone) return true;
-			if (waitingOn is WWW www && !www.isDone) return true;
+			// Frames run faster than real time here, so the frame waits for the download.
+			(waitingOn as WWW)?.Wait();
 			waitingOn = null;
 			try
 			{

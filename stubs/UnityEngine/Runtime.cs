@@ -38,7 +38,8 @@ namespace UnityEngine
 			queuedAxes = new Dictionary<string, float>();
 		}
 
-		internal static void EndFrame() { }
+		/// <summary>A key pressed in one scene is not released into the next.</summary>
+		internal static void EndScene() { down = new HashSet<KeyCode>(); }
 
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
@@ -133,6 +134,7 @@ namespace UnityEngine
 		}
 
 		public bool isDone => task.IsCompleted;
+		internal void Wait() { ((System.IAsyncResult)task).AsyncWaitHandle.WaitOne(); }
 		byte[] bytes => task.IsCompletedSuccessfully ? task.Result : Array.Empty<byte>();
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 		public Texture2D texture => Texture2D.FromPng(bytes);
