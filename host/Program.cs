@@ -121,7 +121,7 @@ public static class Program
 			string path = go.name;
 			for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 			string extra = go.GetComponent<MeshFilter>()?.sharedMesh is Mesh mesh ? " mesh " + mesh.vertices.Length + " vertices" : "";
-			Engine.Output(path + " at " + go.transform.position + (go.tag != "Untagged" ? " tag " + go.tag : "") + " layer " + go.layer + extra);
+			Engine.Output(path + " at " + go.transform.position + " facing " + Mathf.RoundToInt(go.transform.eulerAngles.y) % 360 + (go.tag != "Untagged" ? " tag " + go.tag : "") + " layer " + go.layer + extra);
 		}
 	}
 }

@@ -123,8 +123,10 @@ public static class Scenes
 		Fill(ui, hud);
 		ui.healthBarTweener = ui.healthBar.gameObject.AddComponent<UITween>();
 		ui.healthBarTweener.sprites = new[] { ui.healthBar };
+		ui.healthBarTweener.speed = 1;
 		ui.satietyBarTweener = ui.satietyBar.gameObject.AddComponent<UITween>();
 		ui.satietyBarTweener.sprites = new[] { ui.satietyBar };
+		ui.satietyBarTweener.speed = 1;
 		UITween mapTween = ui.mapButton.gameObject.AddComponent<UITween>();
 		mapTween.sprites = new[] { ui.mapButton.GetComponent<Image>() };
 		mapTween.speed = 1;

@@ -33,7 +33,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object, as a fresh start of the program does.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects) go.destroyed = true;
+			foreach (GameObject go in objects) Kill(go);
 			objects.Clear(); destroyQueue.Clear(); coroutines.Clear();
 			pendingScene = null; pendingAsync = null; QuitRequested = false; fixedTime = 0;
 			Time.timeScale = 1; Time.time = 0;
@@ -132,13 +132,18 @@ namespace UnityEngine
 			}
 		}
 
+		static void StartAll()
+		{
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (!mb.started) { mb.started = true; Send(mb, "Start"); }
+		}
+
 		/// <summary>One frame of the player loop.</summary>
 		public static void Step()
 		{
 			Input.BeginFrame();
 			float dt = FrameTime * Time.timeScale;
-			foreach (MonoBehaviour mb in LiveBehaviours())
-				if (!mb.started) { mb.started = true; Send(mb, "Start"); }
+			StartAll();
 
 			fixedTime += dt;
 			while (fixedTime >= Time.fixedDeltaTime - 1e-6f)
@@ -199,6 +204,8 @@ namespace UnityEngine
 				string name = pendingScene;
 				pendingScene = null;
 				LoadScene(name);
+				// The new scene starts before anything can be done in it.
+				StartAll();
 			}
 		}
 
