@@ -64,6 +64,19 @@ public static class Scenes
 		}
 	}
 
+	/// <summary>The three slot buttons, each showing its date.</summary>
+	static Text[] Slots(Transform parent, Action<int> onClick)
+	{
+		Text[] dates = new Text[3];
+		for (int i = 0; i < 3; i++)
+		{
+			int slot = i;
+			Button button = Button("Slot" + i, parent, () => onClick(slot));
+			dates[i] = Make("saveDate" + i, button.transform, typeof(Text)).GetComponent<Text>();
+		}
+		return dates;
+	}
+
 	static Canvas Canvas(string name = "Canvas") => Make(name, null, typeof(Canvas)).GetComponent<Canvas>();
 
 	static void MainMenuScene()
@@ -81,13 +94,7 @@ public static class Scenes
 		menu.musicButtonOff = Button("MusicOff", main, menu.OnMusicOffButton).gameObject;
 		Button("MoreApps", main, menu.OnMoreAppsButton);
 		Button("Review", main, menu.OnReviewAppButton);
-		menu.saveDates = new Text[3];
-		for (int i = 0; i < 3; i++)
-		{
-			int slot = i;
-			Button load = Button("Slot" + i, menu.savesLayer.transform, () => menu.OnLoadGame(slot));
-			menu.saveDates[i] = Make("saveDate" + i, load.transform, typeof(Text)).GetComponent<Text>();
-		}
+		menu.saveDates = Slots(menu.savesLayer.transform, menu.OnLoadGame);
 		Button("Back", menu.savesLayer.transform, menu.OnEscapeButton);
 
 		gBanner banner = Make("gBanner", null, typeof(gBanner)).GetComponent<gBanner>();
@@ -103,6 +110,7 @@ public static class Scenes
 		Transform canvas = Canvas().transform;
 		Loading loading = Make("Loading", null, typeof(Loading)).GetComponent<Loading>();
 		Fill(loading, canvas);
+		loading.loadingBar.fillAmount = 0;
 	}
 
 	static void GameScene()
@@ -143,13 +151,7 @@ public static class Scenes
 		Button("Save", pause, game.OnOpenSavesButton);
 		Button("Restart", pause, game.Restart);
 		Button("Menu", pause, game.LoadMenu);
-		game.saveDates = new Text[3];
-		for (int i = 0; i < 3; i++)
-		{
-			int slot = i;
-			Button save = Button("Slot" + i, game.savesGUI.transform, () => game.OnSaveButton(slot));
-			game.saveDates[i] = Make("saveDate" + i, save.transform, typeof(Text)).GetComponent<Text>();
-		}
+		game.saveDates = Slots(game.savesGUI.transform, game.OnSaveButton);
 		Button("Back", game.savesGUI.transform, game.OnCloseSavesButton);
 		Button("CloseMap", game.mapGUI.transform, game.OnCloseMapButton);
 		Make("map", game.mapGUI.transform, typeof(Image));

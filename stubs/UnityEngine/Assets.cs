@@ -72,10 +72,8 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; internal set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot, name = "downloaded " + texture.width + "x" + texture.height };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = "downloaded " + texture.width + "x" + texture.height };
 	}
 
 	public class AudioClip : Object { }
@@ -127,8 +125,6 @@ namespace UnityEngine
 		}
 
 		public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
-		public float GetLayerWeight(int layerIndex) => weights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1 : 0;
-		public string CurrentState(int layer) => layers.TryGetValue(layer, out var l) ? l.state : null;
 
 		/// <summary>Moves each layer's state on; an event is sent only while its state still plays.</summary>
 		internal void Advance(float dt)
