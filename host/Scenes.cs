@@ -157,7 +157,6 @@ public static class Scenes
 		Make("map", game.mapGUI.transform, typeof(Image));
 		Button("LoseMenu", game.loseGUI.transform, game.LoadMenu);
 		Button("LoseRestart", game.loseGUI.transform, game.Restart);
-		Button("CancelBuilding", hud, game.OnCancelBuildingButton).gameObject.SetActive(false);
 
 		InventoryBag(game);
 
@@ -228,7 +227,7 @@ public static class Scenes
 		Animals animals = location.animalsScript = Make("Animals", null, typeof(Animals)).GetComponent<Animals>();
 		animals.kangaroo = new Animals.AnimalPoints { type = Animals.AnimalType.Kangaroo, parentOfPoints = Points("KangarooPoints", "Animal_", new Vector3(28.2f, 36, 30), new Vector3(10, 36, 10)) };
 		animals.crocodile = new Animals.AnimalPoints { type = Animals.AnimalType.Crocodile, parentOfPoints = Points("CrocodilePoints", "Animal_", new Vector3(45, 36, 30)) };
-		animals.aborigine = new Animals.AnimalPoints { type = Animals.AnimalType.Aborigine, parentOfPoints = Points("AboriginePoints", "Animal_", new Vector3(50, 36, 70)) };
+		animals.aborigine = new Animals.AnimalPoints { type = Animals.AnimalType.Aborigine, parentOfPoints = Points("AboriginePoints", "Animal_", new Vector3(50, 36, 64)) };
 		AnimalController animalController = location.animalController = Make("AnimalController", null, typeof(AnimalController)).GetComponent<AnimalController>();
 		animalController.kangarooData = new AnimalController.AnimalData { prefab = Resources.Load<GameObject>("Animals/Kangaroo") };
 		animalController.crocodileData = new AnimalController.AnimalData { prefab = Resources.Load<GameObject>("Animals/Crocodile") };

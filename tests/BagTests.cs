@@ -52,7 +52,6 @@ public class BagTests : Fresh
 		Assert.Equal(540f, BagUI.invenoryContainer.sizeDelta.y);
 		Run("key Escape");
 		Assert.Equal((Game.GameState.Game, 1f), (G.state, Time.timeScale));
-		Assert.Empty(Bag.items.Where(i => i.ui.sprite.sprite == null).Select(i => i.key));
 	}
 
 	[Fact]

@@ -74,7 +74,7 @@ public class GameTests : Fresh
 		NewGame();
 		Assert.False(Shown(UI.mapButton));
 		Run("look 180 0", "wait 0.1", "click actionButton", "click containerTakeAllButton");
-		Assert.Equal(1, Has(Items.ItemKey.Map));
+		Assert.True(Has(Items.ItemKey.Map) == 1 && Shown(UI.mapButton));
 		SaveIn(0);
 		LoadFrom(0);
 		UITween pulse = UI.mapButton.GetComponent<UITween>();

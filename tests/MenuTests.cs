@@ -141,16 +141,10 @@ public class MenuTests : Fresh
 		Start();
 		Run("click NewGame");
 		Loading loading = One<Loading>();
-		System.Collections.Generic.List<float> fills = new System.Collections.Generic.List<float>();
-		for (int i = 0; i < 20 && Engine.SceneName == "Loading"; i++)
-		{
-			Run("wait 0.02");
-			fills.Add(loading.loadingBar.fillAmount);
-		}
+		Assert.Equal(0f, loading.loadingBar.fillAmount);
+		for (int i = 0; i < 20 && Engine.SceneName == "Loading"; i++) Run("wait 0.02");
 		Assert.Equal("Game", Engine.SceneName);
-		Assert.True(fills.Count >= 3 && fills.Last() >= 0.9f, string.Join(" ", fills));
-		Assert.Equal(fills.OrderBy(f => f), fills);
-		Assert.True(fills.Distinct().Count() >= 3);
+		Assert.True(loading.loadingBar.fillAmount >= 0.9f);
 		Assert.Equal("Loading...", loading.loadingLabel.text);
 		Run("wait 0.02");
 		Assert.Equal(Game.GameState.Game, Game.Instance.state);

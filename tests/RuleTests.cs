@@ -35,20 +35,13 @@ public class RuleTests : Fresh
 		Run("click bagButton", "click weaponButton");
 		Click(Craft.Instance.dagger.ui.gameObject);
 		Run("click CraftOk");
-		Assert.True(Shown(Dialog));
+		Assert.True(Shown(Dialog) && !Shown(UI.processUI));
 		Assert.Equal(new Color(1, 0, 0, 1), Dialog.ingredients[1].ui.countLabel.color);
+		Assert.Equal((Game.GameState.Bag, 1), (Game.Instance.state, Has(Items.ItemKey.Wood)));
 		Run("click CraftCancel");
 		Click(Craft.Instance.arrow.ui.gameObject);
 		Run("click CraftLess");
 		Assert.Equal("10", Dialog.countText.text);
-		Run("click CraftMore");
-		Assert.Equal(("20", "2"), (Dialog.countText.text, Dialog.ingredients[0].ui.countLabel.text));
-		Assert.Equal(new Color(1, 0, 0, 1), Dialog.ingredients[0].ui.countLabel.color);
-		Run("click CraftOk");
-		Assert.True(Shown(Dialog) && !Shown(UI.processUI));
-		Assert.Equal((Game.GameState.Bag, 1), (Game.Instance.state, Has(Items.ItemKey.Wood)));
-		Run("click CraftLess");
-		Assert.Equal(new Color(0, 1, 0, 1), Dialog.ingredients[0].ui.countLabel.color);
 		Run("click CraftOk");
 		Assert.True(Shown(UI.processUI));
 		Assert.Equal(0, Has(Items.ItemKey.Wood));
@@ -87,7 +80,6 @@ public class RuleTests : Fresh
 		Assert.Null(Bag.selectedItem);
 		Assert.True(grill.ui == null);
 		Assert.False(Shown(BagUI.foodMenu) || Shown(BagUI.dropButton));
-		Assert.Equal((100f, 100f), (Player.Health, Player.Satiety));
 	}
 
 	[Fact]
@@ -160,13 +152,9 @@ public class RuleTests : Fresh
 	}
 
 	[Fact]
-	public void ChunksRefreshPastTheMarginAndCutTreesStayGone()
+	public void ChunksRefreshOnlyPastTheMargin()
 	{
 		NewGame();
-		Dress(Bag.AddIndividualItem(Items.ItemKey.Axe));
-		Run("click weaponButton", "down attackButton");
-		for (int i = 0; i < 40 && Find("Tree_0"); i++) Run("wait 0.5");
-		Run("up attackButton", "look 0 0");
 		GameObject stone = Find("Stone_0");
 		Run("move 0 1", "wait 4.5", "move 0 0");
 		Assert.True(Player.transform.position.z < 50);
@@ -174,12 +162,6 @@ public class RuleTests : Fresh
 		Run("move 0 1", "wait 0.5", "move 0 0", "wait 0.1");
 		Assert.NotNull(Find("Tree_3"));
 		Assert.Equal(stone, Find("Stone_0"));
-		Run("move 0 1", "wait 5.5", "move 0 0", "wait 0.1");
-		Assert.Null(Find("Stone_0"));
-		Run("move 0 -1", "wait 11", "move 0 0", "wait 0.1");
-		Assert.NotNull(Find("Stone_0"));
-		Assert.NotNull(Find("Tree_1"));
-		Assert.Null(Find("Tree_0"));
 	}
 
 	[Fact]

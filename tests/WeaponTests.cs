@@ -90,7 +90,6 @@ public class WeaponTests : Fresh
 		Hold("0.5");
 		Run("wait 1");
 		Assert.True(roo == null);
-		Assert.Equal(3, roo.GetComponent<Container>().dictionary[Items.ItemKey.Meat]);
 		Assert.Equal((0, Weapons.WeaponType.Hands), (Has(Items.ItemKey.Boomerang), Hands.rightHand));
 		Assert.Equal("Fist", UI.attackButtonSprite.sprite.name);
 	}

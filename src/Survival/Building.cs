@@ -37,10 +37,7 @@ namespace Survival
 			Quaternion rotation = Quaternion.Euler (0, player.eulerAngles.y, 0);
 			if (preview == null || previewType != buildingType) {
 				Cancel ();
-				GameObject prefab = Resources.Load<GameObject> ("Buildings/" + buildingType);
-				if (prefab == null)
-					return;
-				preview = (GameObject)Instantiate (prefab, position, rotation);
+				preview = (GameObject)Instantiate (Resources.Load<GameObject> ("Buildings/" + buildingType), position, rotation);
 				previewType = buildingType;
 			}
 			preview.transform.position = position;
@@ -63,10 +60,6 @@ namespace Survival
 					item = b;
 					break;
 				}
-			}
-			if (item == null) {
-				PlayerController.Instance.CancelBuilding ();
-				return;
 			}
 			Place (previewType, preview.transform.position, preview.transform.rotation);
 			if (inventory.SetPluralItemCount (item.key, inventory.GetPluralItemCount (item.key) - 1))

@@ -158,6 +158,9 @@ namespace Survival {
                 if (count > 0){
                     findItem = ItemsFactory.CraeteItem(key, count, true);
                     items.Add (findItem);
+                    // The map button shows as soon as the map comes into the bag, when loaded too.
+                    if (key == Items.ItemKey.Map)
+                        Game.Instance.gameUI.mapButton.gameObject.SetActive (SavedData.mapUsed = true);
                 }
             }
             return fClear;

@@ -76,8 +76,6 @@ namespace Survival
 				InventoryItemTorch torch = item as InventoryItemTorch;
 				if (torch != null)
 					torch.torchTime = itemData.torchTime;
-				if (itemData.key == Items.ItemKey.Map)
-					mapUsed = true;
 			}
 
 			// Trees are marked before the world's first refresh, so they never appear.
@@ -125,8 +123,6 @@ namespace Survival
 			}
 
 			foreach (GameObject go in building.buildings) {
-				if (go == null)
-					continue;
 				// Building.Place names each building after its type.
 				BuildingData buildingData = new BuildingData ();
 				buildingData.type = (Buildings.BuildingType)System.Enum.Parse (typeof (Buildings.BuildingType), go.name);

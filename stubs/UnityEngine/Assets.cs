@@ -83,7 +83,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool mute;
-		public bool loop;
 		public bool isPlaying { get; private set; }
 
 		string Said(AudioClip c) => (c == null ? "nothing" : c.name) + (mute ? " (muted)" : "");
@@ -114,7 +113,6 @@ namespace UnityEngine
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
 		[NonSerialized] Dictionary<int, (string state, float time, int play)> layers = new Dictionary<int, (string, float, int)>();
-		[NonSerialized] Dictionary<int, float> weights = new Dictionary<int, float>();
 		[NonSerialized] int plays;
 
 		public void Play(string stateName, int layer, float normalizedTime)
@@ -124,7 +122,7 @@ namespace UnityEngine
 			layers[layer] = (stateName, normalizedTime * (s?.length ?? 0) - 1e-5f, ++plays);
 		}
 
-		public void SetLayerWeight(int layerIndex, float weight) { weights[layerIndex] = weight; }
+		public void SetLayerWeight(int layerIndex, float weight) { }
 
 		/// <summary>Moves each layer's state on; an event is sent only while its state still plays.</summary>
 		internal void Advance(float dt)
@@ -277,7 +275,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine.SceneManagement

@@ -36,7 +36,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects) Kill(go);
 			objects.Clear(); destroyQueue.Clear(); coroutines.Clear();
 			pendingScene = null; pendingAsync = null; QuitRequested = false; fixedTime = 0;
-			Time.timeScale = 1; Time.time = 0;
+			Time.timeScale = 1;
 		}
 
 		public static void LoadScene(string name)
@@ -196,8 +196,6 @@ namespace UnityEngine
 			}
 			destroyQueue.Clear();
 			objects.RemoveAll(o => o.destroyed);
-
-			Time.time += dt;
 
 			if (pendingScene != null)
 			{

@@ -44,9 +44,7 @@ namespace UnityEngine.UI
 		public string text = "";
 	}
 
-	public class Selectable : Behaviour { }
-
-	public class Button : Selectable
+	public class Button : Behaviour
 	{
 		public class ButtonClickedEvent : Events.UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
@@ -55,7 +53,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+	public enum EventTriggerType { PointerDown, PointerUp, PointerClick }
 
 	public class BaseEventData { }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Survival;
 using Xunit;
 
-public class Issue10Tests : Fresh
+public class LastArrowAndTakeAllTests : Fresh
 {
 	[Fact]
 	public void AStackOfThreeArrowsFiresThreeTimesBeforeTheCountShowsZero()
