@@ -122,7 +122,7 @@ public class ObjectsLabel{
 	/// A container has no progress, so its bar is always empty.
 	/// </summary>
 	public void SetContainer (string name) {
-		Reset (LabelState.Container, containerBGSprite, treeBGSprite);
+		Reset (LabelState.Container, containerBGSprite, containerFGSprite);
 		foreGround.fillAmount = 0;
 		text.text = name;
 	}

@@ -447,6 +447,8 @@ public class LocationChunkGoup
 	{
 		if (farTreesParent != null) 
 		{
+			// The combined meshes are not freed with their objects.
+			foreach (MeshFilter f in farTreesParent.gameObject.GetComponentsInChildren<MeshFilter> ()) MonoBehaviour.Destroy (f.sharedMesh);
 			MonoBehaviour.Destroy (farTreesParent.gameObject);
 		}
 		for(int i = 0; i < 2; i++)
@@ -536,6 +538,7 @@ public class LocationChunkGoup
 		{
 			if (farTreesParent != null) 
 			{
+				foreach (MeshFilter f in farTreesParent.gameObject.GetComponentsInChildren<MeshFilter> ()) MonoBehaviour.Destroy (f.sharedMesh);
 				MonoBehaviour.Destroy (farTreesParent.gameObject);
 			}
 			farTreesParent = (new GameObject ("FarTrees")).transform;
@@ -573,8 +576,8 @@ public class LocationChunkGoup
 			for (int i = 0; i < treesFarPrefab.Length; i++) 
 			{
 				CombineInstance[] mc = new CombineInstance[curTreeList[i].list.Count];
-				Material mat = treesFarPrefab [i].GetComponent<MeshRenderer> ().material;
-				Mesh mesh = treesFarPrefab [i].GetComponent<MeshFilter> ().mesh;
+				Material mat = treesFarPrefab [i].GetComponent<MeshRenderer> ().sharedMaterial;
+				Mesh mesh = treesFarPrefab [i].GetComponent<MeshFilter> ().sharedMesh;
 				for (int j = 0; j < curTreeList[i].list.Count; j++) 
 				{
 					// A removed tree keeps its slot but gets a null mesh.
@@ -614,6 +617,8 @@ public class LocationChunkGoup
 	{
 		if (farTreesParent != null) 
 		{
+			// The combined meshes are not freed with their objects.
+			foreach (MeshFilter f in farTreesParent.gameObject.GetComponentsInChildren<MeshFilter> ()) MonoBehaviour.Destroy (f.sharedMesh);
 			MonoBehaviour.Destroy (farTreesParent.gameObject);
 		}
 		for(int i = 0; i < 2; i++)
@@ -644,8 +649,8 @@ public class LocationChunkGoup
 		}
 		for (int i = 0; i < treesFarPrefab.Length; i++) 
 		{
-			Material mat = treesFarPrefab [i].GetComponent<MeshRenderer> ().material;
-			Mesh mesh = treesFarPrefab [i].GetComponent<MeshFilter> ().mesh;
+			Material mat = treesFarPrefab [i].GetComponent<MeshRenderer> ().sharedMaterial;
+			Mesh mesh = treesFarPrefab [i].GetComponent<MeshFilter> ().sharedMesh;
 
 			List<TreePRMS> curTrees = new List<TreePRMS> ();
 			for (int j = 0; j < trees.Count; j++) 

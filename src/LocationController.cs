@@ -222,6 +222,7 @@ public class LocationController : MonoBehaviour
 
 			if (needUpdate || playerPos.x < playerLimitsMin.x || playerPos.z < playerLimitsMin.y || playerPos.x > playerLimitsMax.x || playerPos.z > playerLimitsMax.y)
 			{
+				needUpdate = false;
 				Refresh(PlayerController.Instance.transform.position);
 			}
 		}

@@ -29,6 +29,8 @@ public class gBanner : MonoBehaviour {
 		Debug.LogError (wwwBanId.text);
 
 		string tmp_linkStr=wwwBanId.text;
+		// A failed download or an empty config gives no banner.
+		if (tmp_linkStr.Length == 0) yield break;
 
 		// The appended space leaves a one-character string for int.Parse. A non-digit character
 		// throws and ends the coroutine.
@@ -42,7 +44,8 @@ public class gBanner : MonoBehaviour {
 
 		WWW www = new WWW( bannerServerURL+"img/"+bannerId.ToString()+".png" );
 		yield return www;
-		uiBannerImg.sprite = Sprite.Create( www.texture, new Rect(0,0,www.texture.width,www.texture.height), new Vector2( www.texture.width/2 , www.texture.height/2 )  ); 
+		Texture2D texture = www.texture;
+		uiBannerImg.sprite = Sprite.Create( texture, new Rect(0,0,texture.width,texture.height), new Vector2( 0.5f, 0.5f )  ); 
 		canvasBanner.enabled = true;
 		Debug.LogError ("END BANNER");
 	}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Survival;
+using UnityEngine;
 using Xunit;
 
 public class LastArrowAndTakeAllTests : Fresh
@@ -30,6 +31,7 @@ public class LastArrowAndTakeAllTests : Fresh
 		NewGame();
 		Run("look 180 0", "wait 0.1", "click actionButton", "click CloseBag", "click actionButton", "click CloseBag", "click actionButton");
 		int closings = Count("sound: inventory");
+		Assert.DoesNotContain(Engine.Objects, o => o.name == "InventoryItem(Clone)" && o.transform.parent == null);
 		Run("click containerTakeAllButton");
 		Assert.Equal(closings + 1, Count("sound: inventory"));
 		Assert.Equal(1, Has(Items.ItemKey.Map));

@@ -85,7 +85,9 @@ public class WorldTests : Fresh
 		Assert.Equal((0, 0), (Live("Tree_3"), Live("Aborigine")));
 		Assert.Equal(0, FarVertices("__Location_00_00"));
 		Assert.True(FarVertices("__Location_01_01") > 0);
+		Mesh[] merged = Engine.Objects.Select(o => o.GetComponent<MeshFilter>()).Where(f => f != null && f.name == "FarTrees").Select(f => f.sharedMesh).ToArray();
 		Run("move 0 1", "wait 6.2", "move 0 0", "wait 0.1");
+		Assert.All(merged, m => Assert.True(m == null));
 		Assert.InRange(Player.transform.position.z, 54f, 56f);
 		Assert.Equal((1, 1, 1), (Live("Tree_3"), Live("Aborigine"), Live("Kangaroo")));
 		Assert.Equal((0, 1), (Live("Tree_1"), Live("Tree_0")));

@@ -509,10 +509,8 @@ namespace Survival {
                     // never finish. The loop is also capped at 100 passes.
                     while (Game.Instance.inventoryUI.containerField.childCount > 0 && count < 100) {
                         Transform item = Game.Instance.inventoryUI.containerField.GetChild (0);
-                        // Only the first child of each cell is destroyed; the detached cell itself
-                        // is left without a parent.
                         item.parent = null;
-                        Destroy (item.GetChild(0).gameObject);
+                        Destroy (item.gameObject);
                         count++;
                     }
                     if (count > 90){

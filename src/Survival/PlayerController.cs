@@ -94,8 +94,7 @@ namespace Survival
                 // health.
                 if (value <= 0) isGipoxy = true;
                 else isGipoxy = false;
-                // Oxygen is capped at 20 units. Underwater it drains one unit per Update, scaled
-                // by fixedDeltaTime.
+                // Oxygen is capped at 20 units. Underwater it drains one unit a second.
                 _oxygen = Mathf.Clamp(value, 0f, 20f);
                 // 19.9 rather than 20 keeps the bar hidden while oxygen is full and shows it as
                 // soon as the player starts losing air.
@@ -284,15 +283,14 @@ namespace Survival
                     // Below height 35.2 the player counts as underwater.
                     if(transform.position.y < 35.2f)
                     {
-                        // Oxygen changes by fixedDeltaTime from inside Update, so the rate depends
-                        // on the frame rate, not on real time. Surfacing refills four times faster
-                        // than diving drains.
-                        if (_oxygen > 0) Oxygen -= Time.fixedDeltaTime;
+                        // Oxygen changes by the frame's time, one unit a second. Surfacing refills
+                        // four times faster than diving drains.
+                        if (_oxygen > 0) Oxygen -= Time.deltaTime;
                         Level.Instance.UnderWater = true;
                     }
                     else
                     {
-                        if (_oxygen < 20) Oxygen += 4 * Time.fixedDeltaTime;
+                        if (_oxygen < 20) Oxygen += 4 * Time.deltaTime;
                         Level.Instance.UnderWater = false;
                     }
 
@@ -782,7 +780,7 @@ namespace Survival
                         int logs = inventory.GetPluralItemCount(Items.ItemKey.Wood);
                         int leafs = inventory.GetPluralItemCount(Items.ItemKey.Leaf);
                         inventory.SetPluralItemCount(Items.ItemKey.Wood, logs + woodReward);
-                        inventory.SetPluralItemCount(Items.ItemKey.Leaf, leafs + woodReward);
+                        inventory.SetPluralItemCount(Items.ItemKey.Leaf, leafs + leafReward);
                         UISounds.PlaySound("food");
                         // Wood and leaves are counted before the tree is removed. The tree is
                         // removed through the object that was hit.

@@ -39,6 +39,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material;
+		public Material sharedMaterial { get => material; set => material = value; }
 		public bool receiveShadows = true;
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
 	}

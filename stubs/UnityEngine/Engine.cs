@@ -193,6 +193,7 @@ namespace UnityEngine
 					c.destroyed = true;
 					c.gameObject.components.Remove(c);
 				}
+				else o.destroyed = true;
 			}
 			destroyQueue.Clear();
 			objects.RemoveAll(o => o.destroyed);
