@@ -9,7 +9,7 @@ public class BagTests : Fresh
 	static Craft Recipes => Craft.Instance;
 
 	[Fact]
-	public void Job19_BagOpensWithTabsSortedItemsAndItemMenus()
+	public void BagOpensWithTabsSortedItemsAndItemMenus()
 	{
 		NewGame();
 		Give(Items.ItemKey.Wood, 2);
@@ -55,7 +55,7 @@ public class BagTests : Fresh
 	}
 
 	[Fact]
-	public void Job20_DropAsksFirst()
+	public void DropAsksFirst()
 	{
 		NewGame();
 		Give(Items.ItemKey.Wood, 5);
@@ -73,7 +73,7 @@ public class BagTests : Fresh
 	}
 
 	[Fact]
-	public void Job21_EatingRaisesHealthAndSatietyAndUsesOne()
+	public void EatingRaisesHealthAndSatietyAndUsesOne()
 	{
 		NewGame();
 		Give(Items.ItemKey.Meat, 2);
@@ -88,7 +88,7 @@ public class BagTests : Fresh
 	}
 
 	[Fact]
-	public void Job22_CraftingListsRecipesCountsAndMakesNInTurn()
+	public void CraftingListsRecipesCountsAndMakesNInTurn()
 	{
 		NewGame();
 		Give(Items.ItemKey.Wood, 3);
@@ -127,7 +127,7 @@ public class BagTests : Fresh
 	}
 
 	[Fact]
-	public void Job23_TakeAllEmptiesTheContainerIntoTheBag()
+	public void TakeAllEmptiesTheContainerIntoTheBag()
 	{
 		NewGame();
 		Give(Items.ItemKey.Map, 1);
@@ -147,7 +147,7 @@ public class BagTests : Fresh
 	}
 
 	[Fact]
-	public void Job24_TheBonfireGrillsMeat()
+	public void TheBonfireGrillsMeat()
 	{
 		NewGame();
 		Give(Items.ItemKey.Meat, 1);

@@ -7,7 +7,7 @@ public class GameTests : Fresh
 	static Game G => Game.Instance;
 
 	[Fact]
-	public void Job09_PauseStopsTimeAndShowsAnAdAtAboutHalfThePauses()
+	public void PauseStopsTimeAndShowsAnAdAtAboutHalfThePauses()
 	{
 		NewGame();
 		int ads = Count("ad: video");
@@ -37,7 +37,7 @@ public class GameTests : Fresh
 	}
 
 	[Fact]
-	public void Job10_SaveWritesTheSlotAndShowsItsDate()
+	public void SaveWritesTheSlotAndShowsItsDate()
 	{
 		NewGame();
 		Run("click Pause", "click Save");
@@ -56,7 +56,7 @@ public class GameTests : Fresh
 	}
 
 	[Fact]
-	public void Job11_RestartGoesThroughLoadingAndMenuToTheMenu()
+	public void RestartGoesThroughLoadingAndMenuToTheMenu()
 	{
 		NewGame();
 		Run("move 0 1", "wait 0.5", "move 0 0", "click Pause", "click Restart", "wait 0.2");
@@ -69,7 +69,7 @@ public class GameTests : Fresh
 	}
 
 	[Fact]
-	public void Job12_MapOpensFromPlayAndClosingStopsThePulse()
+	public void MapOpensFromPlayAndClosingStopsThePulse()
 	{
 		NewGame();
 		Assert.False(Shown(UI.mapButton));
@@ -93,7 +93,7 @@ public class GameTests : Fresh
 	}
 
 	[Fact]
-	public void Job13_DeathShowsTheLosePanelAfterThreeSeconds()
+	public void DeathShowsTheLosePanelAfterThreeSeconds()
 	{
 		NewGame();
 		Run("move 1 0", "wait 3.7", "move 0 0");

@@ -9,7 +9,7 @@ public class MenuTests : Fresh
 	static AudioSource Music => MusicPlayer.Instance.audioSource;
 
 	[Fact]
-	public void Job01_MenuOpensWithTheStoredSettings()
+	public void MenuOpensWithTheStoredSettings()
 	{
 		PlayerPrefs.SetString("Save0", "{}");
 		PlayerPrefs.SetInt("SoundEnabled", -1);
@@ -38,7 +38,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job02_NewGameOpensAFreshPlayerThroughLoading()
+	public void NewGameOpensAFreshPlayerThroughLoading()
 	{
 		NewGame();
 		Give(Items.ItemKey.Wood, 7);
@@ -54,7 +54,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job03_ContinueLoadsASavedSlotAndIgnoresAnEmptyOne()
+	public void ContinueLoadsASavedSlotAndIgnoresAnEmptyOne()
 	{
 		NewGame();
 		Run("look 90 0", "move 0 1", "wait 0.5", "move 0 0");
@@ -80,7 +80,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job04_SoundAndMusicSwitchesAreKeptAfterARestart()
+	public void SoundAndMusicSwitchesAreKeptAfterARestart()
 	{
 		Start();
 		Run("click SoundOn", "click MusicOn");
@@ -100,7 +100,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job05_EscapeLeavesTheSlotsThenQuits()
+	public void EscapeLeavesTheSlotsThenQuits()
 	{
 		NewGame();
 		SaveIn(0);
@@ -115,7 +115,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job06_MoreAppsAndReviewOpenTheStore()
+	public void MoreAppsAndReviewOpenTheStore()
 	{
 		Start();
 		Run("click MoreApps", "click Review");
@@ -124,7 +124,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job07_OneMenuAdAVisit()
+	public void OneMenuAdAVisit()
 	{
 		Start();
 		Run("wait 2");
@@ -136,7 +136,7 @@ public class MenuTests : Fresh
 	}
 
 	[Fact]
-	public void Job08_LoadingBarFillsAndGameOpens()
+	public void LoadingBarFillsAndGameOpens()
 	{
 		Start();
 		Run("click NewGame");

@@ -8,7 +8,7 @@ public class PlayerTests : Fresh
 	static ObjectsLabel Label => UI.objectLabel;
 
 	[Fact]
-	public void Job14_JoystickMovesAndTheViewTurnsButNotWhileCrafting()
+	public void JoystickMovesAndTheViewTurnsButNotWhileCrafting()
 	{
 		NewGame();
 		Run("move 0 1", "wait 1", "move 0 0");
@@ -31,7 +31,7 @@ public class PlayerTests : Fresh
 	}
 
 	[Fact]
-	public void Job15_StatsFallRecoverAndShowUnderWater()
+	public void StatsFallRecoverAndShowUnderWater()
 	{
 		NewGame();
 		Run("wait 3");
@@ -60,7 +60,7 @@ public class PlayerTests : Fresh
 	}
 
 	[Fact]
-	public void Job16_TreesGiveWoodAndLeavesAndStayGoneStonesGiveStone()
+	public void TreesGiveWoodAndLeavesAndStayGoneStonesGiveStone()
 	{
 		NewGame();
 		Dress(Bag.AddIndividualItem(Items.ItemKey.Axe));
@@ -90,7 +90,7 @@ public class PlayerTests : Fresh
 	}
 
 	[Fact]
-	public void Job17_TheLabelAndActionButtonFollowTheAim()
+	public void TheLabelAndActionButtonFollowTheAim()
 	{
 		NewGame();
 		Assert.Equal(("Palm", 0f), (Label.text.text, Label.foreGround.fillAmount));
@@ -116,7 +116,7 @@ public class PlayerTests : Fresh
 	}
 
 	[Fact]
-	public void Job18_RewardedAdsRefillHealthAndSatiety()
+	public void RewardedAdsRefillHealthAndSatiety()
 	{
 		NewGame();
 		Player.GetHit(40);

@@ -9,7 +9,7 @@ public class WeaponTests : Fresh
 	static Animal Nearest(string kind) => Engine.Objects.Where(o => o.name == kind).OrderBy(o => Vector3.Distance(o.transform.position, Player.transform.position)).First().GetComponent<Animal>();
 
 	[Fact]
-	public void Job25_DressingFillsTheHandsAndTheWeaponButtonTakesOut()
+	public void DressingFillsTheHandsAndTheWeaponButtonTakesOut()
 	{
 		NewGame();
 		Give(Items.ItemKey.Torch, 2);
@@ -47,7 +47,7 @@ public class WeaponTests : Fresh
 	}
 
 	[Fact]
-	public void Job26_HoldingAttackSwingsAtTheWeaponsPaceWithItsDamage()
+	public void HoldingAttackSwingsAtTheWeaponsPaceWithItsDamage()
 	{
 		NewGame();
 		Dress(Bag.AddIndividualItem(Items.ItemKey.Dagger));
@@ -60,7 +60,7 @@ public class WeaponTests : Fresh
 	}
 
 	[Fact]
-	public void Job27_EachShotUsesOneFliesAndHurtsWhatItMeets()
+	public void EachShotUsesOneFliesAndHurtsWhatItMeets()
 	{
 		NewGame();
 		Give(Items.ItemKey.CrossbowBolt, 2);
@@ -95,7 +95,7 @@ public class WeaponTests : Fresh
 	}
 
 	[Fact]
-	public void Job28_TheTorchBurnsDownAndGoesOut()
+	public void TheTorchBurnsDownAndGoesOut()
 	{
 		NewGame();
 		Give(Items.ItemKey.Torch, 2);

@@ -13,7 +13,7 @@ public class WorldTests : Fresh
 		.Sum(o => o.GetComponent<MeshFilter>()?.sharedMesh.vertices.Length ?? 0);
 
 	[Fact]
-	public void Job29_BuildPreviewsPlacesCancelsAndDestroys()
+	public void BuildPreviewsPlacesCancelsAndDestroys()
 	{
 		NewGame();
 		GoToClearing();
@@ -39,7 +39,7 @@ public class WorldTests : Fresh
 	}
 
 	[Fact]
-	public void Job30_TheGardenGrowsAndHarvestReplants()
+	public void TheGardenGrowsAndHarvestReplants()
 	{
 		NewGame();
 		GoToClearing();
@@ -60,7 +60,7 @@ public class WorldTests : Fresh
 	}
 
 	[Fact]
-	public void Job31_TheActionButtonOpensAndClosesADoor()
+	public void TheActionButtonOpensAndClosesADoor()
 	{
 		NewGame();
 		GoToClearing();
@@ -77,7 +77,7 @@ public class WorldTests : Fresh
 	}
 
 	[Fact]
-	public void Job32_ThePlayersGroupAndNearChunksAreFullTheRestMerged()
+	public void ThePlayersGroupAndNearChunksAreFullTheRestMerged()
 	{
 		NewGame();
 		foreach (string near in new[] { "Tree_0", "Tree_1", "Tree_2", "Stone_0", "Bush_0", "Bush_1", "Crocodile" }) Assert.Equal(1, Live(near));
@@ -96,7 +96,7 @@ public class WorldTests : Fresh
 	}
 
 	[Fact]
-	public void Job33_AnimalsDieIntoMeatAndHostileOnesBite()
+	public void AnimalsDieIntoMeatAndHostileOnesBite()
 	{
 		NewGame();
 		GameObject roo = Engine.Objects.Where(o => o.name == "Kangaroo").OrderBy(o => Vector3.Distance(o.transform.position, Player.transform.position)).First();
@@ -118,7 +118,7 @@ public class WorldTests : Fresh
 	}
 
 	[Fact]
-	public void Job34_TheBannerComesFromItsServerAndOpensTheStore()
+	public void TheBannerComesFromItsServerAndOpensTheStore()
 	{
 		string root = System.AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "Survival.sln"))) root = Path.GetDirectoryName(root);
