@@ -87,7 +87,7 @@ public class CraftingDialogBox : MonoBehaviour
             ingr.key = craftingItem.ingredients[i].key;
             ingr.count = craftingItem.ingredients[i].count;
 
-            GameObject invItem = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Inventory/InventoryItem"));
+            GameObject invItem = GameObject.Instantiate(Resources.Load<GameObject>("Inventory/InventoryItem"));
             ingr.ui = invItem.GetComponent<ItemUI>();
             ingr.ui.sprite.sprite = craftingItem.ingredients[i].ui.sprite.sprite;
             ingr.ui.countLabel.text = ingr.count.ToString();

@@ -302,7 +302,7 @@ public class LocationChunkGoup
 							&& t.position.x < chunks [i, j].maxPosition.x
 							&& t.position.z >= chunks [i, j].minPosition.y
 							&& t.position.z < chunks [i, j].maxPosition.y) {
-							GameObject tobj = (GameObject)MonoBehaviour.Instantiate (location.stonePrefab, t.position, t.rotation);
+							GameObject tobj = MonoBehaviour.Instantiate (location.stonePrefab, t.position, t.rotation);
 							tobj.name = "Stone_" + t.id.ToString ();
 							tobj.transform.parent = chunks [i, j].stonesParent;
 						}
@@ -332,7 +332,7 @@ public class LocationChunkGoup
 							   && t.position.x < chunks [i, j].maxPosition.x
 							   && t.position.z >= chunks [i, j].minPosition.y
 							   && t.position.z < chunks [i, j].maxPosition.y) {
-								GameObject tobj = (GameObject)MonoBehaviour.Instantiate (location.stonePrefab, t.position, t.rotation);
+								GameObject tobj = MonoBehaviour.Instantiate (location.stonePrefab, t.position, t.rotation);
 								tobj.name = "Stone_" + t.id.ToString ();
 								tobj.transform.parent = chunks [i, j].stonesParent;
 							}
@@ -381,7 +381,7 @@ public class LocationChunkGoup
 							&& t.position.z < chunks [i, j].maxPosition.y) {
 							// The bush type is used as an index into bushesInput, so it must be
 							// within range.
-							GameObject tobj = (GameObject)MonoBehaviour.Instantiate (location.bushesInput [t.type].prefab, t.position, t.rotation);
+							GameObject tobj = MonoBehaviour.Instantiate (location.bushesInput [t.type].prefab, t.position, t.rotation);
 							// Forces unit scale on the spawned bush.
 							tobj.transform.localScale = Vector3.one;
 							tobj.name = "Bush_" + t.id.ToString ();
@@ -410,7 +410,7 @@ public class LocationChunkGoup
 							   && t.position.x < chunks [i, j].maxPosition.x
 							   && t.position.z >= chunks [i, j].minPosition.y
 							   && t.position.z < chunks [i, j].maxPosition.y) {
-								GameObject tobj = (GameObject)MonoBehaviour.Instantiate (location.bushesInput [t.type].prefab, t.position, t.rotation);
+								GameObject tobj = MonoBehaviour.Instantiate (location.bushesInput [t.type].prefab, t.position, t.rotation);
 							    tobj.transform.localScale = Vector3.one;
 								tobj.name = "Bush_" + t.id.ToString ();
 								tobj.transform.parent = chunks [i, j].bushesParent;
@@ -469,7 +469,7 @@ public class LocationChunkGoup
 							    && t.position.z >= chunks [i, j].minPosition.y
 							    && t.position.z < chunks [i, j].maxPosition.y) 
 							{
-								GameObject tobj = (GameObject)MonoBehaviour.Instantiate (location.treesInput [t.type].prefab, t.position, t.rotation);
+								GameObject tobj = MonoBehaviour.Instantiate (location.treesInput [t.type].prefab, t.position, t.rotation);
 								tobj.name = "Tree_" + t.id.ToString ();
 								tobj.transform.parent = chunks [i, j].treesParent;
 							}
@@ -511,7 +511,7 @@ public class LocationChunkGoup
 								    && t.position.z >= chunks [i, j].minPosition.y
 								    && t.position.z < chunks [i, j].maxPosition.y) 
 								{
-									GameObject tobj = (GameObject)MonoBehaviour.Instantiate (location.treesInput [t.type].prefab, t.position, t.rotation);
+									GameObject tobj = MonoBehaviour.Instantiate (location.treesInput [t.type].prefab, t.position, t.rotation);
 									tobj.name = "Tree_" + t.id.ToString ();
 									tobj.transform.parent = chunks [i, j].treesParent;
 								}

@@ -15,7 +15,7 @@ public class UISounds : MonoBehaviour {
 	/// Built on the first sound request from the UISounds prefab, and kept across scenes.
 	/// </summary>
 	private static void LoadInstance () {
-		GameObject go = (GameObject)GameObject.Instantiate (Resources.Load <GameObject>("UISounds"));
+		GameObject go = GameObject.Instantiate (Resources.Load <GameObject>("UISounds"));
 		Instance = go.GetComponent <UISounds> ();
 		Instance.Init ();
 		GameObject.DontDestroyOnLoad (go);

@@ -28,7 +28,7 @@ namespace Survival
 		{
 			foreach (AnimalPair pair in data.animalInstances) {
 				if (pair.parametrs.enabled && pair.instance == null) {
-					pair.instance = (GameObject)Instantiate (data.prefab, pair.parametrs.position, Quaternion.identity);
+					pair.instance = Instantiate (data.prefab, pair.parametrs.position, Quaternion.identity);
 					pair.instance.name = data.prefab.name;
 				} else if (!pair.parametrs.enabled && pair.instance != null) {
 					Destroy (pair.instance);

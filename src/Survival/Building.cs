@@ -37,7 +37,7 @@ namespace Survival
 			Quaternion rotation = Quaternion.Euler (0, player.eulerAngles.y, 0);
 			if (preview == null || previewType != buildingType) {
 				Cancel ();
-				preview = (GameObject)Instantiate (Resources.Load<GameObject> ("Buildings/" + buildingType), position, rotation);
+				preview = Instantiate (Resources.Load<GameObject> ("Buildings/" + buildingType), position, rotation);
 				previewType = buildingType;
 			}
 			preview.transform.position = position;
@@ -71,7 +71,7 @@ namespace Survival
 		/// </summary>
 		public GameObject Place (Buildings.BuildingType type, Vector3 position, Quaternion rotation)
 		{
-			GameObject go = (GameObject)Instantiate (Resources.Load<GameObject> ("Buildings/" + type), position, rotation);
+			GameObject go = Instantiate (Resources.Load<GameObject> ("Buildings/" + type), position, rotation);
 			go.name = type.ToString ();
 			foreach (Collider collider in go.GetComponentsInChildren<Collider> ())
 				collider.gameObject.layer = PlayerController.Instance.buildingsLayer;

@@ -190,7 +190,7 @@ namespace Survival
             // Each recipe owns a row instance loaded from Resources. The prefab must exist at this
             // path and carry a CraftingItemUI, or GetComponent returns null and the following
             // lines throw.
-            GameObject uiGo = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Inventory/CraftFieldRow"));
+            GameObject uiGo = GameObject.Instantiate(Resources.Load<GameObject>("Inventory/CraftFieldRow"));
             ui = uiGo.GetComponent<CraftingItemUI>();
             ui.sprite.sprite = Items.SpriteOfItem(key);
             // A yield of 1 shows no number, so only batch recipes show a count.
@@ -207,7 +207,7 @@ namespace Survival
             ingr.key = _key;
             ingr.count = _count;
 
-            GameObject invItem = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Inventory/InventoryItem"));
+            GameObject invItem = GameObject.Instantiate(Resources.Load<GameObject>("Inventory/InventoryItem"));
             ingr.ui = invItem.GetComponent<ItemUI>();
             ingr.ui.sprite.sprite = Items.SpriteOfItem(ingr.key);
             ingr.ui.countLabel.text = ingr.count==1 ? string.Empty : ingr.count.ToString();

@@ -208,7 +208,7 @@ namespace Survival
 												animator.Play ("Attack_Bow", 0, 0);
 												delayTimer = delayTime;
 												DeleteArrows ();
-												bowArrowModel = (GameObject)Instantiate (Resources.Load<GameObject> ("Weapons/BowArrow"));
+												bowArrowModel = Instantiate (Resources.Load<GameObject> ("Weapons/BowArrow"));
 												bowArrowModel.transform.SetParent (bowArrowPos, false);
 												bowArrowModel.transform.localPosition = Vector3.zero;
 												bowArrowModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -355,14 +355,14 @@ namespace Survival
 						if (rightHand == WeaponType.Crossbow) {
 								DeleteArrows ();
 								if (arrows == WeaponType.CrossbowBolt && arrowsItem != null) {
-										crossbowBoltModel = (GameObject)Instantiate (Resources.Load<GameObject> ("Weapons/CrossbowBolt"));
+										crossbowBoltModel = Instantiate (Resources.Load<GameObject> ("Weapons/CrossbowBolt"));
 										crossbowBoltModel.transform.SetParent (crossbowBoltModelPos, false);
 										crossbowBoltModel.transform.localPosition = Vector3.zero;
 										crossbowBoltModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
 								}
 						} else if (rightHand == WeaponType.Boomerang) {
 								DeleteArrows ();
-								boomerangModel = (GameObject)Instantiate (Resources.Load<GameObject> ("Weapons/Boomerang"));
+								boomerangModel = Instantiate (Resources.Load<GameObject> ("Weapons/Boomerang"));
 								boomerangModel.transform.SetParent (boomerangPos, false);
 								boomerangModel.transform.localPosition = Vector3.zero;
 								boomerangModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -518,7 +518,7 @@ namespace Survival
 								treeDamage = iiw.treeDamage;
 								break;
 						}
-						rightModel = (GameObject)Instantiate (Resources.Load<GameObject> (model));
+						rightModel = Instantiate (Resources.Load<GameObject> (model));
 						rightModel.transform.SetParent (daggerPos, false);
 						rightModel.transform.localPosition = Vector3.zero;
 						rightModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -544,7 +544,7 @@ namespace Survival
 								treeDamage = iiw.treeDamage;
 								break;
 						}
-						rightModel = (GameObject)Instantiate (Resources.Load<GameObject> (model));
+						rightModel = Instantiate (Resources.Load<GameObject> (model));
 						rightModel.transform.SetParent (oneHandPos, false);
 						rightModel.transform.localPosition = Vector3.zero;
 						rightModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -573,7 +573,7 @@ namespace Survival
 								treeDamage = iiw.treeDamage;
 								break;
 						}
-						rightModel = (GameObject)Instantiate (Resources.Load<GameObject> (model));
+						rightModel = Instantiate (Resources.Load<GameObject> (model));
 						rightModel.transform.SetParent (spearPos, false);
 						rightModel.transform.localPosition = Vector3.zero;
 						rightModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -600,7 +600,7 @@ namespace Survival
 								treeDamage = iiw.treeDamage;
 								break;
 						}
-						rightModel = (GameObject)Instantiate (Resources.Load<GameObject> (model));
+						rightModel = Instantiate (Resources.Load<GameObject> (model));
 						rightModel.transform.SetParent (hammerPos, false);
 						rightModel.transform.localPosition = Vector3.zero;
 						rightModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -623,7 +623,7 @@ namespace Survival
 								damage = iiw.damage;
 								break;
 						}
-						rightModel = (GameObject)Instantiate (Resources.Load<GameObject> (model));
+						rightModel = Instantiate (Resources.Load<GameObject> (model));
 						rightModel.transform.SetParent (bowPos, false);
 						rightModel.transform.localPosition = Vector3.zero;
 						rightModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
@@ -663,7 +663,7 @@ namespace Survival
 								damage = iiw.damage;
 								break;
 						}
-						rightModel = (GameObject)Instantiate (Resources.Load<GameObject> (model));
+						rightModel = Instantiate (Resources.Load<GameObject> (model));
 						rightModel.transform.SetParent (crossbowPos, false);
 						rightModel.transform.localPosition = Vector3.zero;
 						rightModel.transform.localRotation = Quaternion.Euler (Vector3.zero);
