@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace Survival
 {
     /// <summary>
-    /// Empty MonoBehaviour; its shown code has no fields or methods.
+    /// An empty component with no fields or methods.
     /// </summary>
     public class InventoryUIo : MonoBehaviour
     {
