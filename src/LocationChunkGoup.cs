@@ -50,8 +50,8 @@ public class LocationChunkGoup
 				// Chunk [i,j] covers one half of each axis; with min (0,0) and max (100,100),
 				// chunk [1,0] spans (50,0) to (100,50).
 				Vector2 minPos = minPosition + Vector2.Scale (maxPosition - minPosition, new Vector2 (i * 0.5f, j * 0.5f));
-				Vector2 maPos = minPosition + Vector2.Scale (maxPosition - minPosition, new Vector2 ((i + 1) * 0.5f, (j+ 1) * 0.5f));
-				chunks [i, j] = new LocationChunk (minPos, maPos, tform);
+				Vector2 maxPos = minPosition + Vector2.Scale (maxPosition - minPosition, new Vector2 ((i + 1) * 0.5f, (j+ 1) * 0.5f));
+				chunks [i, j] = new LocationChunk (minPos, maxPos, tform);
 			}
 		}
 		location = _location;
@@ -107,7 +107,7 @@ public class LocationChunkGoup
 		SetCurrentTrees ();
 		SetCurrentStones ();
 		SetCurrentBushes ();
-		SetCurremtAnimals ();
+		SetCurrentAnimals ();
 	}
 
 	/// <summary>
@@ -140,38 +140,38 @@ public class LocationChunkGoup
 	/// Activates every animal in the group. An animal is added to its type's instance list only if
 	/// no entry with the same id is there yet, so repeated calls never duplicate it.
 	/// </summary>
-	void SetCurremtAnimals()
+	void SetCurrentAnimals()
 	{
 		foreach (Survival.AnimalPRMS curData in animals) 
 		{
-			List<Survival.AnimalPair> array = null;
-			// Types not listed here leave array null, and such animals are skipped.
+			List<Survival.AnimalPair> instances = null;
+			// Types not listed here leave instances null, and such animals are skipped.
 			switch (curData.type) 
 			{
 			case Survival.Animals.AnimalType.Kangaroo:
 				{
-					array = location.animalController.kangarooData.animalInstances;
+					instances = location.animalController.kangarooData.animalInstances;
 					break;
 				}
 			case Survival.Animals.AnimalType.Crocodile:
 				{
-					array = location.animalController.crocodileData.animalInstances;
+					instances = location.animalController.crocodileData.animalInstances;
 					break;
 				}
 			case Survival.Animals.AnimalType.Aborigine:
 				{
-					array = location.animalController.aborigineData.animalInstances;
+					instances = location.animalController.aborigineData.animalInstances;
 					break;
 				}
 			}
 
-			if (array != null) 
+			if (instances != null) 
 			{
 				bool animalFound = false;
 
-				foreach (Survival.AnimalPair pair in array) 
+				foreach (Survival.AnimalPair pair in instances) 
 				{
-					if (pair.parametrs.id == curData.id) 
+					if (pair.parameters.id == curData.id) 
 					{
 						animalFound = true;
 						curData.enabled = true;
@@ -182,9 +182,9 @@ public class LocationChunkGoup
 				if (!animalFound) 
 				{
 					Survival.AnimalPair pair = new Survival.AnimalPair ();
-					pair.parametrs = curData;
+					pair.parameters = curData;
 					curData.enabled = true;
-					array.Add (pair);
+					instances.Add (pair);
 				}
 
 			}
@@ -210,33 +210,33 @@ public class LocationChunkGoup
 						   && curData.position.z < chunks [i, j].maxPosition.y) 
 						{
 
-							List<Survival.AnimalPair> array = null;
+							List<Survival.AnimalPair> instances = null;
 							switch (curData.type) 
 							{
 							case Survival.Animals.AnimalType.Kangaroo:
 								{
-									array = location.animalController.kangarooData.animalInstances;
+									instances = location.animalController.kangarooData.animalInstances;
 									break;
 								}
 							case Survival.Animals.AnimalType.Crocodile:
 								{
-									array = location.animalController.crocodileData.animalInstances;
+									instances = location.animalController.crocodileData.animalInstances;
 									break;
 								}
 							case Survival.Animals.AnimalType.Aborigine:
 								{
-									array = location.animalController.aborigineData.animalInstances;
+									instances = location.animalController.aborigineData.animalInstances;
 									break;
 								}
 							}
 
-							if (array != null) 
+							if (instances != null) 
 							{
 								bool animalFound = false;
 
-								foreach (Survival.AnimalPair pair in array) 
+								foreach (Survival.AnimalPair pair in instances) 
 								{
-									if (pair.parametrs.id == curData.id) 
+									if (pair.parameters.id == curData.id) 
 									{
 										animalFound = true;
 										curData.enabled = true;
@@ -247,9 +247,9 @@ public class LocationChunkGoup
 								if (!animalFound) 
 								{
 									Survival.AnimalPair pair = new Survival.AnimalPair ();
-									pair.parametrs = curData;
+									pair.parameters = curData;
 									curData.enabled = true;
-									array.Add (pair);
+									instances.Add (pair);
 								}
 
 							}

@@ -14,7 +14,7 @@ public class LocationController : MonoBehaviour
 
 	public float chunkSize;
 
-	LocationChunkGoup[,] chunkGroop;
+	LocationChunkGoup[,] chunkGroups;
 
 	Vector2 playerLimitsMin;
 	Vector2 playerLimitsMax;
@@ -95,7 +95,7 @@ public class LocationController : MonoBehaviour
 
 		List<BushesPRMS> bushes = new List<BushesPRMS>();
 
-		int kk = 0;
+		int bushId = 0;
 
 		for (int a = 0; a < this.bushesInput.Length; a++)
 		{
@@ -109,7 +109,7 @@ public class LocationController : MonoBehaviour
 			{
 				BushesPRMS bush = new BushesPRMS();
 				// Bush ids keep counting across all bush types.
-				bush.id = kk++;
+				bush.id = bushId++;
 				bush.type = a;
 				bush.position = trs[b].position;
 				bush.rotation = trs[b].rotation;
@@ -126,61 +126,61 @@ public class LocationController : MonoBehaviour
 
 		this.animals = new List<AnimalPRMS>();
 
-		Transform[] trs22 = new Transform[this.animalsScript.kangaroo.parentOfPoints.childCount];
-		for (int op = 0; op < trs22.Length; op++)
+		Transform[] points = new Transform[this.animalsScript.kangaroo.parentOfPoints.childCount];
+		for (int op = 0; op < points.Length; op++)
 		{
-			trs22[op] = this.animalsScript.kangaroo.parentOfPoints.GetChild(op);
+			points[op] = this.animalsScript.kangaroo.parentOfPoints.GetChild(op);
 		}
 
-		for (int b = 0; b < trs22.Length; b++)
+		for (int b = 0; b < points.Length; b++)
 		{
 			AnimalPRMS animal = new AnimalPRMS();
-			animal.id = int.Parse(trs22[b].name.Substring(7));
+			animal.id = int.Parse(points[b].name.Substring(7));
 			animal.type = this.animalsScript.kangaroo.type;
-			animal.position = trs22[b].position;
+			animal.position = points[b].position;
 
 			this.animals.Add(animal);
 
-			Destroy(trs22[b].gameObject);
+			Destroy(points[b].gameObject);
 		}
 
 
 
-		trs22 = new Transform[this.animalsScript.crocodile.parentOfPoints.childCount];
-		for (int op = 0; op < trs22.Length; op++)
+		points = new Transform[this.animalsScript.crocodile.parentOfPoints.childCount];
+		for (int op = 0; op < points.Length; op++)
 		{
-			trs22[op] = this.animalsScript.crocodile.parentOfPoints.GetChild(op);
+			points[op] = this.animalsScript.crocodile.parentOfPoints.GetChild(op);
 		}
 
-		for (int b = 0; b < trs22.Length; b++)
+		for (int b = 0; b < points.Length; b++)
 		{
 			AnimalPRMS animal = new AnimalPRMS();
-			animal.id = int.Parse(trs22[b].name.Substring(7));
+			animal.id = int.Parse(points[b].name.Substring(7));
 			animal.type = this.animalsScript.crocodile.type;
-			animal.position = trs22[b].position;
+			animal.position = points[b].position;
 
 			this.animals.Add(animal);
 
-			Destroy(trs22[b].gameObject);
+			Destroy(points[b].gameObject);
 		}
 
 
-		trs22 = new Transform[this.animalsScript.aborigine.parentOfPoints.childCount];
-		for (int op = 0; op < trs22.Length; op++)
+		points = new Transform[this.animalsScript.aborigine.parentOfPoints.childCount];
+		for (int op = 0; op < points.Length; op++)
 		{
-			trs22[op] = this.animalsScript.aborigine.parentOfPoints.GetChild(op);
+			points[op] = this.animalsScript.aborigine.parentOfPoints.GetChild(op);
 		}
 
-		for (int b = 0; b < trs22.Length; b++)
+		for (int b = 0; b < points.Length; b++)
 		{
 			AnimalPRMS animal = new AnimalPRMS();
-			animal.id = int.Parse(trs22[b].name.Substring(7));
+			animal.id = int.Parse(points[b].name.Substring(7));
 			animal.type = this.animalsScript.aborigine.type;
-			animal.position = trs22[b].position;
+			animal.position = points[b].position;
 
 			this.animals.Add(animal);
 
-			Destroy(trs22[b].gameObject);
+			Destroy(points[b].gameObject);
 		}
 
 
@@ -189,7 +189,7 @@ public class LocationController : MonoBehaviour
 		xGroupCount = xCount / 2;
 		zGroupCount = zCount / 2;
 
-		chunkGroop = new LocationChunkGoup[xGroupCount, zGroupCount];
+		chunkGroups = new LocationChunkGoup[xGroupCount, zGroupCount];
 
 		for (int a = 0; a < xGroupCount; a++)
 		{
@@ -198,7 +198,7 @@ public class LocationController : MonoBehaviour
 
 				Vector2 vec1 = new Vector2(transform.position.x, transform.position.z) + a * 2 * chunkSize * new Vector2(1, 0) + b * 2 * chunkSize * new Vector2(0, 1);
 				Vector2 vec2 = new Vector2(transform.position.x, transform.position.z) + (a + 1) * 2 * chunkSize * new Vector2(1, 0) + (b + 1) * 2 * chunkSize * new Vector2(0, 1);
-				chunkGroop[a, b] = new LocationChunkGoup(vec1 , vec2, a, b, this, this.trees, stones, bushes, animals);
+				chunkGroups[a, b] = new LocationChunkGoup(vec1 , vec2, a, b, this, this.trees, stones, bushes, animals);
 			}
 		}
 
@@ -241,17 +241,17 @@ public class LocationController : MonoBehaviour
 		int zindex = Mathf.Clamp(Mathf.FloorToInt(zref), 0, zGroupCount - 1);
 
 		// Picks which of the group's 2x2 chunks holds the player: 1 when past the group centre.
-		int iq = newPos.x > chunkGroop[xindex, zindex].center.x ? 1 : 0;
-		int iw = newPos.z > chunkGroop[xindex, zindex].center.y ? 1 : 0;
+		int chunkIndexX = newPos.x > chunkGroups[xindex, zindex].center.x ? 1 : 0;
+		int chunkIndexZ = newPos.z > chunkGroups[xindex, zindex].center.y ? 1 : 0;
 
 		// The bounds are the player's current chunk widened by 10 units on each side. Refresh then
 		// runs only after the player leaves that chunk by more than 10 units, which avoids
 		// repeated refreshes at an edge.
-		this.playerLimitsMin = this.chunkGroop[xindex, zindex].chunks[iq, iw].minPosition - new Vector2(10, 10);
-		this.playerLimitsMax = this.chunkGroop[xindex, zindex].chunks[iq, iw].maxPosition + new Vector2(10, 10);
+		this.playerLimitsMin = this.chunkGroups[xindex, zindex].chunks[chunkIndexX, chunkIndexZ].minPosition - new Vector2(10, 10);
+		this.playerLimitsMax = this.chunkGroups[xindex, zindex].chunks[chunkIndexX, chunkIndexZ].maxPosition + new Vector2(10, 10);
 
 
-		LocationChunksMask mask = new LocationChunksMask(xindex, zindex, iq, iw);
+		LocationChunksMask mask = new LocationChunksMask(xindex, zindex, chunkIndexX, chunkIndexZ);
 
 		for (int a = 0; a < xGroupCount; a++)
 		{
@@ -261,7 +261,7 @@ public class LocationController : MonoBehaviour
 				bool isNear = (a == mask.minGroupIndex[0] || a == mask.maxGroupIndex[0]) && (b == mask.minGroupIndex[1] || b == mask.maxGroupIndex[1]);
 				if (!isNear)
 				{
-					chunkGroop[a, b].SetFar();
+					chunkGroups[a, b].SetFar();
 				}
 			}
 
@@ -271,21 +271,21 @@ public class LocationController : MonoBehaviour
 		{
 
 
-			int[] kk = new int[] { mask.nearGroups[i].groupIndexes[0], mask.nearGroups[i].groupIndexes[1] };
+			int[] groupIndexes = mask.nearGroups[i].groupIndexes;
 
 			// Near groups past the map edge are skipped.
-			if (kk[0] > -1 && kk[0] < xGroupCount && kk[1] > -1 && kk[1] < zGroupCount)
+			if (groupIndexes[0] > -1 && groupIndexes[0] < xGroupCount && groupIndexes[1] > -1 && groupIndexes[1] < zGroupCount)
 			{
-				chunkGroop[mask.nearGroups[i].groupIndexes[0], mask.nearGroups[i].groupIndexes[1]].SetNear(mask.nearGroups[i].chunks);
+				chunkGroups[groupIndexes[0], groupIndexes[1]].SetNear(mask.nearGroups[i].chunks);
 			}
 		}
 
 
 
 		// SetCurrent runs only on a change of state.
-		if (chunkGroop[mask.currentIndex[0], mask.currentIndex[1]].state != LocationChunkGoup.LocationChunkGoupState.Current)
+		if (chunkGroups[mask.currentIndex[0], mask.currentIndex[1]].state != LocationChunkGoup.LocationChunkGoupState.Current)
 		{
-			chunkGroop[mask.currentIndex[0], mask.currentIndex[1]].SetCurrent();
+			chunkGroups[mask.currentIndex[0], mask.currentIndex[1]].SetCurrent();
 		}
 	}
 
@@ -296,11 +296,11 @@ public class LocationController : MonoBehaviour
 
 	public void RemoveTree(GameObject treeGO)
 	{
-		int idd = int.Parse(treeGO.name.Substring(5));
+		int id = int.Parse(treeGO.name.Substring(5));
 
 		foreach (TreePRMS tree in this.trees)
 		{
-			if (idd == tree.id)
+			if (id == tree.id)
 			{
 				// The entry is marked rather than taken out of the list.
 				tree.removed = true;

@@ -27,10 +27,10 @@ namespace Survival
 		void UpdateData (AnimalData data)
 		{
 			foreach (AnimalPair pair in data.animalInstances) {
-				if (pair.parametrs.enabled && pair.instance == null) {
-					pair.instance = Instantiate (data.prefab, pair.parametrs.position, Quaternion.identity);
+				if (pair.parameters.enabled && pair.instance == null) {
+					pair.instance = Instantiate (data.prefab, pair.parameters.position, Quaternion.identity);
 					pair.instance.name = data.prefab.name;
-				} else if (!pair.parametrs.enabled && pair.instance != null) {
+				} else if (!pair.parameters.enabled && pair.instance != null) {
 					Destroy (pair.instance);
 					pair.instance = null;
 				}

@@ -18,7 +18,7 @@ namespace Survival
 	/// </summary>
 	public class AnimalPair
 	{
-		public AnimalPRMS parametrs;
+		public AnimalPRMS parameters;
 		public GameObject instance;
 	}
 }
