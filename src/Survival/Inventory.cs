@@ -60,35 +60,35 @@ namespace Survival {
             Game.Instance.inventoryUI.undressRightHandButton.onClick.AddListener (OnUndressRightHandButton);
             Game.Instance.inventoryUI.undressLeftHandButton.onClick.AddListener (OnUndressLeftHandButton);
             Game.Instance.inventoryUI.undressArrowsButton.onClick.AddListener (OnUndressArrowsButton);
-            int unput1LineCount = 0;
-            int unput2LineCount = 0;
-            int unput3LineCount = 0;
-            int unput4LineCount = 0;
-            int unput5LineCount = 0;
+            int commonLineCount = 0;
+            int weaponLineCount = 0;
+            int buildingsLineCount = 0;
+            int farmingLineCount = 0;
+            int bonfireLineCount = 0;
             // Each crafting recipe is placed in the tab for its type, stacked 80 units apart going
             // down. Every tab then gets a height of (row count * 80) so it can scroll. Example:
             // the third Weapon recipe sits at y = -160, and a tab holding 3 recipes is 240 tall.
             foreach (CraftingItem _craftingItem  in Craft.Instance.craftingItemList) {
                 switch (_craftingItem.craftType) {
                     case Craft.CraftType.Common:
-                        _craftingItem.ResetUI (-unput1LineCount * 80, Game.Instance.inventoryUI.craftFieldCommon);
-                        unput1LineCount++;
+                        _craftingItem.ResetUI (-commonLineCount * 80, Game.Instance.inventoryUI.craftFieldCommon);
+                        commonLineCount++;
                         break;
                     case Craft.CraftType.Weapon:
-                        _craftingItem.ResetUI (-unput2LineCount * 80, Game.Instance.inventoryUI.craftFieldWeapon);
-                        unput2LineCount++;
+                        _craftingItem.ResetUI (-weaponLineCount * 80, Game.Instance.inventoryUI.craftFieldWeapon);
+                        weaponLineCount++;
                         break;
                     case Craft.CraftType.Buildings:
-                        _craftingItem.ResetUI (-unput3LineCount * 80, Game.Instance.inventoryUI.craftFieldBuildings);
-                        unput3LineCount++;
+                        _craftingItem.ResetUI (-buildingsLineCount * 80, Game.Instance.inventoryUI.craftFieldBuildings);
+                        buildingsLineCount++;
                         break;
                     case Craft.CraftType.Farming:
-                        _craftingItem.ResetUI (-unput4LineCount * 80, Game.Instance.inventoryUI.craftFieldFarming);
-                        unput4LineCount++;
+                        _craftingItem.ResetUI (-farmingLineCount * 80, Game.Instance.inventoryUI.craftFieldFarming);
+                        farmingLineCount++;
                         break;
                     case Craft.CraftType.Bonfire:
-                        _craftingItem.ResetUI (-unput5LineCount * 80, Game.Instance.inventoryUI.bonfireField);
-                        unput5LineCount++;
+                        _craftingItem.ResetUI (-bonfireLineCount * 80, Game.Instance.inventoryUI.bonfireField);
+                        bonfireLineCount++;
                         break;
                 }
                 // The loop variable is copied to a local so each button's delegate captures its
@@ -98,11 +98,11 @@ namespace Survival {
                     OnCraftingItemButton (crItem);
                 });
             }
-            Game.Instance.inventoryUI.craftFieldCommon.sizeDelta = new Vector2(0, unput1LineCount * 80);
-            Game.Instance.inventoryUI.craftFieldWeapon.sizeDelta = new Vector2(0, unput2LineCount * 80);
-            Game.Instance.inventoryUI.craftFieldBuildings.sizeDelta = new Vector2(0, unput3LineCount * 80);
-            Game.Instance.inventoryUI.craftFieldFarming.sizeDelta = new Vector2(0, unput4LineCount * 80);
-            Game.Instance.inventoryUI.bonfireField.sizeDelta = new Vector2(0, unput5LineCount * 80);
+            Game.Instance.inventoryUI.craftFieldCommon.sizeDelta = new Vector2(0, commonLineCount * 80);
+            Game.Instance.inventoryUI.craftFieldWeapon.sizeDelta = new Vector2(0, weaponLineCount * 80);
+            Game.Instance.inventoryUI.craftFieldBuildings.sizeDelta = new Vector2(0, buildingsLineCount * 80);
+            Game.Instance.inventoryUI.craftFieldFarming.sizeDelta = new Vector2(0, farmingLineCount * 80);
+            Game.Instance.inventoryUI.bonfireField.sizeDelta = new Vector2(0, bonfireLineCount * 80);
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace Survival {
                 // When no stack exists and the count is zero or less, nothing changes and false is
                 // returned.
                 if (count > 0){
-                    findItem = ItemsFactory.CraeteItem(key, count, true);
+                    findItem = ItemsFactory.CreateItem(key, count, true);
                     items.Add (findItem);
                     // The map button shows as soon as the map comes into the bag, when loaded too.
                     if (key == Items.ItemKey.Map)
@@ -167,7 +167,7 @@ namespace Survival {
         }
 
         public InventoryItem AddIndividualItem(Items.ItemKey key){
-            InventoryItem item = ItemsFactory.CraeteItem (key, 1, false);
+            InventoryItem item = ItemsFactory.CreateItem (key, 1, false);
             items.Add (item);
             return item;
         }
@@ -292,13 +292,13 @@ namespace Survival {
         public bool Check (CraftingItem _craftingItem){
             bool fCanMake = true;
             foreach (CraftingIngredient ingd in _craftingItem.ingredients) {
-                bool _enought = GetPluralItemCount (ingd.key) >= ingd.count;
+                bool enough = GetPluralItemCount (ingd.key) >= ingd.count;
                 // Each ingredient is colored green when enough is held and red when it is short.
                 // All ingredients are colored, even after the first shortage, so the player sees
                 // every missing part at once.
-                ingd.ui.countLabel.color = _enought ? new Color (0, 1, 0) : new Color (1, 0, 0);
-                ingd.ui.background.color = _enought ? new Color (0, 0.3f, 0, 1) : new Color (0.3f, 0, 0);
-                if (!_enought){
+                ingd.ui.countLabel.color = enough ? new Color (0, 1, 0) : new Color (1, 0, 0);
+                ingd.ui.background.color = enough ? new Color (0, 0.3f, 0, 1) : new Color (0.3f, 0, 0);
+                if (!enough){
                     fCanMake = false;
                 }
             }
@@ -348,7 +348,7 @@ namespace Survival {
 
         public void UnselectItem(){
             if (selectedItem != null){
-                selectedItem.ui.background.color = new Color (0, 0, 0, 200.0f / 255.0f);;
+                selectedItem.ui.background.color = new Color (0, 0, 0, 200.0f / 255.0f);
                 selectedItem = null;
             }
 
@@ -383,7 +383,7 @@ namespace Survival {
             // Sorting uses InventoryItem.CompareTo, which orders by the numeric item key, so items
             // with the same key stay next to each other in the grid.
             items.Sort ();
-            int unput1lineCount = 0;
+            int looseItemCount = 0;
             foreach (InventoryItem item in items) {
                 // An item equipped in the right hand, left hand or arrows slot is moved into that
                 // slot's field and does not take a grid cell. Its click handler is swapped so that
@@ -427,7 +427,7 @@ namespace Survival {
                     // starting 10 below the top. Example: index 7 goes to (140, -90). The index
                     // counts only items that are not equipped, so equipped items leave no gaps in
                     // the grid.
-                    item.ui.rtform.anchoredPosition = new Vector2 (70 * (unput1lineCount % 5), -10 - 80 * (unput1lineCount / 5));
+                    item.ui.rtform.anchoredPosition = new Vector2 (70 * (looseItemCount % 5), -10 - 80 * (looseItemCount / 5));
 
                     item.ui.thisUIButton.onClick.RemoveAllListeners();
                     InventoryItem thisItem = item;
@@ -435,15 +435,14 @@ namespace Survival {
                         SelectItem (thisItem);
                     });
 
-                    unput1lineCount++;
+                    looseItemCount++;
                 }
             }
             // Past 15 loose items (three full rows of five), the bag grows taller and shows its
             // scrollbar. Example: 23 items gives 23/5 = 4 rows, so height = 300 + 80*(4-2) = 460.
             // At 15 or fewer the height stays at 300 and the scrollbar is hidden.
-            if (unput1lineCount > 15){
-                float delta = 300 + 80 * ((unput1lineCount / 5) - 2);
-                float pos = -delta * 0.5f;
+            if (looseItemCount > 15){
+                float delta = 300 + 80 * ((looseItemCount / 5) - 2);
                 Game.Instance.inventoryUI.invenoryContainer.sizeDelta = new Vector2(0, delta);
                 Game.Instance.inventoryUI.invenoryContainerScrollBar.SetActive (true);
             } else {
@@ -472,19 +471,19 @@ namespace Survival {
                         Game.Instance.inventoryUI.playerField.parent.gameObject.SetActive (false);
                         // Any tab other than Player, Weapon, Buildings or Farming falls back to
                         // the Common craft field.
-                        RectTransform transform = Game.Instance.inventoryUI.craftFieldCommon;
+                        RectTransform craftField = Game.Instance.inventoryUI.craftFieldCommon;
                         Craft.CraftType craftType = Craft.CraftType.Common;
                         switch (Game.Instance.inventoryUI.bagMode) {
                             case InventoryUI.BagMode.Weapon :
-                                transform = Game.Instance.inventoryUI.craftFieldWeapon;
+                                craftField = Game.Instance.inventoryUI.craftFieldWeapon;
                                 craftType = Craft.CraftType.Weapon;
                                 break;
                             case InventoryUI.BagMode.Buildings :
-                                transform = Game.Instance.inventoryUI.craftFieldBuildings;
+                                craftField = Game.Instance.inventoryUI.craftFieldBuildings;
                                 craftType = Craft.CraftType.Buildings;
                                 break;
                             case InventoryUI.BagMode.Farming :
-                                transform = Game.Instance.inventoryUI.craftFieldFarming;
+                                craftField = Game.Instance.inventoryUI.craftFieldFarming;
                                 craftType = Craft.CraftType.Farming;
                                 break;
                         }
@@ -492,7 +491,7 @@ namespace Survival {
                             if (craftingItem.craftType != craftType) continue;
                             Check (craftingItem);
                         }
-                        transform.parent.gameObject.SetActive (true);
+                        craftField.parent.gameObject.SetActive (true);
                     }
                     break;
                 // Only Bonfire recipes are checked here, which refreshes their ingredient colors.
@@ -659,11 +658,11 @@ namespace Survival {
         public bool attack;
         public bool defend;
         public InventoryItemWeapon(Items.ItemKey _key, int _count, bool _plural, int _damage
-            , int _treeDamege, int _stoneDamege, int _armour, float _distance, float _delay
+            , int _treeDamage, int _stoneDamage, int _armour, float _distance, float _delay
             , bool _attack, bool _defend) : base(_key, Items.ItemType.Weapon, _count, _plural) {
             damage = _damage;
-            treeDamage = _treeDamege;
-            stoneDamage = _stoneDamege;
+            treeDamage = _treeDamage;
+            stoneDamage = _stoneDamage;
             armour = _armour;
             distance = _distance;
             delay = _delay;

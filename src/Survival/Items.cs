@@ -17,7 +17,7 @@ namespace Survival {
             Building = 4
         }
         /// <summary>
-        /// Each key also needs a case in ItemsFactory.CraeteItem and in SpriteOfItem, or it yields
+        /// Each key also needs a case in ItemsFactory.CreateItem and in SpriteOfItem, or it yields
         /// a null item and a null sprite.
         /// </summary>
         public enum ItemKey {
@@ -52,93 +52,92 @@ namespace Survival {
         /// Paths are relative to a Resources folder and carry no file extension, as Resources.Load
         /// requires.
         /// </summary>
-        public static Sprite SpriteOfItem(Items.ItemKey type) {
+        public static Sprite SpriteOfItem(Items.ItemKey key) {
             // If no case matches, Resources.Load is called with this empty string, so a new key
             // must get its own path.
-            string text = string.Empty;
-            switch (type) {
+            string path = string.Empty;
+            switch (key) {
             case Items.ItemKey.Map:
-                    text = "Inventory/Pics/Map";
+                    path = "Inventory/Pics/Map";
                     break;
                 case Items.ItemKey.Meat:
-                    text = "Inventory/Pics/Meat";
+                    path = "Inventory/Pics/Meat";
                     break;
                 case Items.ItemKey.Grill:
-                    text = "Inventory/Pics/Grill";
+                    path = "Inventory/Pics/Grill";
                     break;
                 case Items.ItemKey.Pumpkin:
-                    text = "Inventory/Pics/Pumpkin";
+                    path = "Inventory/Pics/Pumpkin";
                     break;
                 case Items.ItemKey.Torch:
-                    text = "Inventory/Pics/Torch";
+                    path = "Inventory/Pics/Torch";
                     break;
                 case Items.ItemKey.Dagger:
-                    text = "Inventory/Pics/Dagger";
+                    path = "Inventory/Pics/Dagger";
                     break;
                 case Items.ItemKey.Hammer:
-                    text = "Inventory/Pics/Hammer";
+                    path = "Inventory/Pics/Hammer";
                     break;
                 case Items.ItemKey.Axe:
-                    text = "Inventory/Pics/Axe";
+                    path = "Inventory/Pics/Axe";
                     break;
                 case Items.ItemKey.Spear:
-                    text = "Inventory/Pics/Spear";
+                    path = "Inventory/Pics/Spear";
                     break;
                 case Items.ItemKey.Bow:
-                    text = "Inventory/Pics/Bow";
+                    path = "Inventory/Pics/Bow";
                     break;
                 case Items.ItemKey.Crossbow:
-                    text = "Inventory/Pics/Crossbow";
+                    path = "Inventory/Pics/Crossbow";
                     break;
                 case Items.ItemKey.Boomerang:
-                    text = "Inventory/Pics/Boomerang";
+                    path = "Inventory/Pics/Boomerang";
                     break;
                 case Items.ItemKey.BowArrow:
                     // Arrow and bolt pictures use shorter names than their keys, BowArrow and
                     // CrossbowBolt.
-                    text = "Inventory/Pics/Arrow";
+                    path = "Inventory/Pics/Arrow";
                     break;
                 case Items.ItemKey.CrossbowBolt:
-                    text = "Inventory/Pics/Bolt";
+                    path = "Inventory/Pics/Bolt";
                     break;
                 case Items.ItemKey.Wood:
-                    text = "Inventory/Pics/Wood";
+                    path = "Inventory/Pics/Wood";
                     break;
                 case Items.ItemKey.Stone:
-                    text = "Inventory/Pics/Stone";
+                    path = "Inventory/Pics/Stone";
                     break;
                 case Items.ItemKey.Leaf:
-                    text = "Inventory/Pics/Leaf";
+                    path = "Inventory/Pics/Leaf";
                     break;
                 case Items.ItemKey.Bonfire:
-                    text = "Inventory/Pics/Bonfire";
+                    path = "Inventory/Pics/Bonfire";
                     break;
                 case Items.ItemKey.Floor:
-                    text = "Inventory/Pics/Floor";
+                    path = "Inventory/Pics/Floor";
                     break;
                 case Items.ItemKey.Wall:
-                    text = "Inventory/Pics/Wall";
+                    path = "Inventory/Pics/Wall";
                     break;
                 case Items.ItemKey.WallWindow:
-                    text = "Inventory/Pics/WallWindow";
+                    path = "Inventory/Pics/WallWindow";
                     break;
                 case Items.ItemKey.WallDoor:
-                    text = "Inventory/Pics/WallDoor";
+                    path = "Inventory/Pics/WallDoor";
                     break;
                 case Items.ItemKey.Roof:
-                    text = "Inventory/Pics/Roof";
+                    path = "Inventory/Pics/Roof";
                     break;
                 case Items.ItemKey.Door:
-                    text = "Inventory/Pics/Door";
+                    path = "Inventory/Pics/Door";
                     break;
                 case Items.ItemKey.PumpkinGarden:
-                    text = "Inventory/Pics/PumpkinGarden";
+                    path = "Inventory/Pics/PumpkinGarden";
                     break;
             }
             // Resources.Load returns null when no sprite exists at the path, and a misspelled path
             // fails only when the game runs.
-            Sprite sprite = Resources.Load<Sprite>(text);
-            return sprite;
+            return Resources.Load<Sprite>(path);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Survival {
         /// <summary>
         /// A key with no case below returns null, so callers must check the result before use.
         /// </summary>
-        public static InventoryItem CraeteItem(Items.ItemKey _key, int _count, bool _plural) {
+        public static InventoryItem CreateItem(Items.ItemKey _key, int _count, bool _plural) {
             InventoryItem item = null;
             switch (_key) {
                 case Items.ItemKey.Map:
