@@ -12,7 +12,7 @@ namespace Survival
 
         private bool isDead = false;
         private bool isHungry = false;
-        private bool isGipoxy = false;
+        private bool isSuffocating = false;
 
         public FirstPersonController fps;
 
@@ -35,12 +35,12 @@ namespace Survival
                 _health = Mathf.Clamp(value, 0f, maxHealth);
                 // maxHealth must be above zero. Otherwise this divides by zero and the bar fill
                 // becomes NaN or infinity.
-                relativeHeath = _health / maxHealth;
-                Game.Instance.gameUI.healthBar.fillAmount = relativeHeath;
+                relativeHealth = _health / maxHealth;
+                Game.Instance.gameUI.healthBar.fillAmount = relativeHealth;
                 // The highlight and the tweener share one threshold, so both turn on together
                 // below 30% health.
-                Game.Instance.gameUI.healthBarHighlight.SetActive(relativeHeath < 0.3f);
-                Game.Instance.gameUI.healthBarTweener.Enabled = relativeHeath < 0.3f;
+                Game.Instance.gameUI.healthBarHighlight.SetActive(relativeHealth < 0.3f);
+                Game.Instance.gameUI.healthBarTweener.Enabled = relativeHealth < 0.3f;
 
                 if (delta < 0)
                 {
@@ -48,13 +48,13 @@ namespace Survival
                     // health. With maxHealth 100, a 10 point hit adds 0.5. The alpha never drops
                     // below 0.5 minus the health fraction, so at 20% health the floor is 0.3, and
                     // it never goes above 1.
-                    redRectAlpha = Mathf.Clamp(redRectAlpha - delta / maxHealth * 5, Mathf.Max(0f, 0.5f - relativeHeath), 1f);
+                    redRectAlpha = Mathf.Clamp(redRectAlpha - delta / maxHealth * 5, Mathf.Max(0f, 0.5f - relativeHealth), 1f);
                     Game.Instance.gameUI.redRect.color = new Color(1, 1, 1, redRectAlpha);
                 }
             }
         }
         private float redRectAlpha;
-        private float relativeHeath;
+        private float relativeHealth;
 
         private float _satiety;
         public float Satiety
@@ -92,8 +92,8 @@ namespace Survival
             {
                 // Oxygen at or below zero sets the suffocation flag that Update uses to drain
                 // health.
-                if (value <= 0) isGipoxy = true;
-                else isGipoxy = false;
+                if (value <= 0) isSuffocating = true;
+                else isSuffocating = false;
                 // Oxygen is capped at 20 units. Underwater it drains one unit a second.
                 _oxygen = Mathf.Clamp(value, 0f, 20f);
                 // 19.9 rather than 20 keeps the bar hidden while oxygen is full and shows it as
@@ -301,8 +301,8 @@ namespace Survival
                     if(statsIncTimer> 1f)
                     {
                         if(isHungry) Health -= 0.05f * maxHealth;
-                        if(isGipoxy)Health -= 0.1f * maxHealth;
-                        if (!isHungry && !isGipoxy) Health += (1 / 225f) * maxHealth;
+                        if(isSuffocating)Health -= 0.1f * maxHealth;
+                        if (!isHungry && !isSuffocating) Health += (1 / 225f) * maxHealth;
                         Satiety -= 1 / 3f;
                         statsIncTimer --;
                     }
@@ -689,9 +689,9 @@ namespace Survival
         {
             // The overlay fades at 0.5 alpha per second down to the floor set by current health.
             // At low health a red tint stays on screen.
-            if (redRectAlpha > Mathf.Max(0f, 0.5f - relativeHeath))
+            if (redRectAlpha > Mathf.Max(0f, 0.5f - relativeHealth))
             {
-                redRectAlpha = Mathf.Clamp(redRectAlpha - deltaTime * 0.5f, Mathf.Max(0f, 0.5f - relativeHeath), 1f);
+                redRectAlpha = Mathf.Clamp(redRectAlpha - deltaTime * 0.5f, Mathf.Max(0f, 0.5f - relativeHealth), 1f);
                 Game.Instance.gameUI.redRect.color = new Color(1, 1, 1, redRectAlpha);
             }
         }
@@ -836,7 +836,7 @@ namespace Survival
             // callback, and only when the ad finished.
             if (Advertisement.IsReady("rewardedVideo"))
             {
-                var options = new ShowOptions { resultCallback = HealthCallbackhanler };
+                var options = new ShowOptions { resultCallback = HealthCallbackHandler };
                 Advertisement.Show("rewardedVideo", options);
             }
         }
@@ -845,12 +845,12 @@ namespace Survival
         {
             if (Advertisement.IsReady("rewardedVideo"))
             {
-                var options = new ShowOptions { resultCallback = SatietyCallbackhanler };
+                var options = new ShowOptions { resultCallback = SatietyCallbackHandler };
                 Advertisement.Show("rewardedVideo", options);
             }
         }
 
-        private void HealthCallbackhanler(ShowResult result)
+        private void HealthCallbackHandler(ShowResult result)
         {
             switch (result)
             {
@@ -866,7 +866,7 @@ namespace Survival
             }
         }
 
-        private void SatietyCallbackhanler(ShowResult result)
+        private void SatietyCallbackHandler(ShowResult result)
         {
             switch (result)
             {
