@@ -25,10 +25,10 @@ public class UITextTween : MonoBehaviour {
 								case Type.alpha:
 										if (!value) {
 												alpha = 1;
-												foreach (Text image in texts) {
-														Color color = image.color;
+												foreach (Text text in texts) {
+														Color color = text.color;
 														color.a = 1;
-														image.color = color;
+														text.color = color;
 												}
 										}
 										break;
@@ -77,19 +77,19 @@ public class UITextTween : MonoBehaviour {
 			float val = Mathf.Clamp01(Mathf.Abs (alpha));
 			switch (type) {
 			case Type.alpha:			
-					foreach (Text image in texts) {
-							Color color = image.color;
+					foreach (Text text in texts) {
+							Color color = text.color;
 							// Maps the wave into [min, 1]. With min 0.3 and val 0.5, the opacity
 							// is 0.65.
 							color.a = tweeningMinValue + val * (1 - tweeningMinValue);
-							image.color = color;
+							text.color = color;
 					}
 					break;
 			case Type.size:
 					// Scale runs from 1.25 at val 0 down to 0.75 at val 1.
-					float num = 1.25f - val * 0.5f;
+					float scale = 1.25f - val * 0.5f;
 					for (int i = 0; i < texts.Length; i++) {
-						texts [i].rectTransform.sizeDelta = originalSizes [i] * num;
+						texts [i].rectTransform.sizeDelta = originalSizes [i] * scale;
 					}
 					break;
 			}

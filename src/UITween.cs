@@ -82,9 +82,9 @@ public class UITween : MonoBehaviour {
 					break;
 			case Type.size:
 					// Size scales from 1.25 at val 0 down to 0.75 at val 1.
-					float num = 1.25f - val * 0.5f;
+					float scale = 1.25f - val * 0.5f;
 					for (int i = 0; i < sprites.Length; i++) {
-						sprites [i].rectTransform.sizeDelta = originalSizes [i] * num;
+						sprites [i].rectTransform.sizeDelta = originalSizes [i] * scale;
 					}
 					break;
 			}

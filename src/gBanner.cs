@@ -28,14 +28,14 @@ public class gBanner : MonoBehaviour {
 		yield return wwwBanId;
 		Debug.LogError (wwwBanId.text);
 
-		string tmp_linkStr=wwwBanId.text;
+		string bannerIds=wwwBanId.text;
 		// A failed download or an empty config gives no banner.
-		if (tmp_linkStr.Length == 0) yield break;
+		if (bannerIds.Length == 0) yield break;
 
 		// The appended space leaves a one-character string for int.Parse. A non-digit character
 		// throws and ends the coroutine.
-		bannerId = int.Parse( tmp_linkStr[Random.Range(0,tmp_linkStr.Length)]+" ");
-		Debug.Log( tmp_linkStr);
+		bannerId = int.Parse( bannerIds[Random.Range(0,bannerIds.Length)]+" ");
+		Debug.Log( bannerIds);
 
 		WWW wwwLinkId = new WWW( bannerServerURL+"link/"+bannerId.ToString()+".txt" );	
 		yield return wwwLinkId;
