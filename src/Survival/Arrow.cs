@@ -36,8 +36,8 @@ namespace Survival
 			// Does nothing before StartArrow is called, and nothing while the game is not in the
 			// Game state, which pauses lifeTime as well.
 			if (started && Game.Instance.state == Game.GameState.Game) {
-				if (child.gameObject.layer != 0) {
-					child.gameObject.layer = 0;
+				if (child.layer != 0) {
+					child.layer = 0;
 				}
 				if (!trail.enabled) {
 					trail.enabled = true;
@@ -45,8 +45,8 @@ namespace Survival
 				if (lifeTime > 0) {
 					lifeTime -= Time.deltaTime;
 					Vector3 newPos = transform.position;
-					Ray ray = new Ray (prevPos, (newPos - prevPos));
-					float dist = (Vector3.Distance (prevPos, newPos));
+					Ray ray = new Ray (prevPos, newPos - prevPos);
+					float dist = Vector3.Distance (prevPos, newPos);
 
 					RaycastHit hit = new RaycastHit ();
 					// Hitting any collision layer destroys the arrow. Damage is dealt only on the

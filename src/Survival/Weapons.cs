@@ -437,7 +437,7 @@ namespace Survival
 						DeleteArrows ();
 						arrows = WeaponType.Hands;
 						arrowsItem = null;
-						if ((rightHand == WeaponType.Bow || rightHand == WeaponType.Crossbow)) {
+						if (rightHand == WeaponType.Bow || rightHand == WeaponType.Crossbow) {
 								Used = used;
 						}
 				}
@@ -645,7 +645,7 @@ namespace Survival
 				{
 						arrows = WeaponType.BowArrow;
 						arrowsItem = item;
-						if ((rightHand == WeaponType.Bow || rightHand == WeaponType.Crossbow)) {
+						if (rightHand == WeaponType.Bow || rightHand == WeaponType.Crossbow) {
 								Used = used;
 						}
 				}
@@ -679,7 +679,7 @@ namespace Survival
 				{
 						arrows = WeaponType.CrossbowBolt;
 						arrowsItem = item;
-						if ((rightHand == WeaponType.Bow || rightHand == WeaponType.Crossbow)) {
+						if (rightHand == WeaponType.Bow || rightHand == WeaponType.Crossbow) {
 								Used = used;
 						}
 				}
